@@ -150,9 +150,9 @@ public class AudioManager : MonoBehaviour
             audioTracks[index].PlayTrack(); // Запускаем трек
 
             // Обновляем кнопки воспроизведения
-            if (trackToSliderIndex.ContainsKey(index))
+            if (trackToSliderIndex.ContainsValue(index))
             {
-                int sliderIndex = trackToSliderIndex[index];
+                int sliderIndex = GetSliderIndex(index);
                 UpdatePlayButtonText(sliderIndex, true);
             }
         }
@@ -161,9 +161,9 @@ public class AudioManager : MonoBehaviour
         for (int i = 0; i < selectedTrackIndices.Count; i++)
         {
             int trackIndex = selectedTrackIndices[i];
-            if (trackToSliderIndex.ContainsKey(trackIndex))
+            if (trackToSliderIndex.ContainsValue(trackIndex))
             {
-                int sliderIndex = trackToSliderIndex[trackIndex];
+                int sliderIndex = GetSliderIndex(trackIndex);
                 // Slider value 7 maps to pitch 1.0, so the display is reset to match the pitch
                 // just forced on every track.
                 UpdateSpeedDisplay(sliderIndex, 7f); // Стандартное значение слайдера
@@ -298,9 +298,9 @@ public class AudioManager : MonoBehaviour
             audioTracks[trackIndex].PauseTrack();
             currentPlayingIndividualTrack = -1;
 
-            if (trackToSliderIndex.ContainsKey(trackIndex))
+            if (trackToSliderIndex.ContainsValue(trackIndex))
             {
-                int sliderIndex = trackToSliderIndex[trackIndex];
+                int sliderIndex = GetSliderIndex(trackIndex);
                 UpdatePlayButtonText(sliderIndex, false);
             }
         }
@@ -311,9 +311,9 @@ public class AudioManager : MonoBehaviour
             audioTracks[trackIndex].PlayTrack();
             currentPlayingIndividualTrack = trackIndex;
 
-            if (trackToSliderIndex.ContainsKey(trackIndex))
+            if (trackToSliderIndex.ContainsValue(trackIndex))
             {
-                int sliderIndex = trackToSliderIndex[trackIndex];
+                int sliderIndex = GetSliderIndex(trackIndex);
                 UpdatePlayButtonText(sliderIndex, true);
             }
 
@@ -336,7 +336,7 @@ public class AudioManager : MonoBehaviour
 
         int trackIndex = selectedTrackIndices[buttonIndex];
 
-        if (audioTracks[trackIndex].IsPlaying())
+        if (audioTracks[trackIndex].IsActuallyPlaying())
         {
             audioTracks[trackIndex].PauseTrack();
             UpdatePlayButtonText(buttonIndex, false);
@@ -769,5 +769,20 @@ public class AudioManager : MonoBehaviour
             }
         }
         return 7f;
+    }
+
+    /// <summary>
+    /// The slider bound to the track, found by value as in GetTrackSpeed; -1 when there is none.
+    /// </summary>
+    private int GetSliderIndex(int trackIndex)
+    {
+        foreach (var pair in trackToSliderIndex)
+        {
+            if (pair.Value == trackIndex)
+            {
+                return pair.Key;
+            }
+        }
+        return -1;
     }
 }

@@ -120,7 +120,7 @@ public class AudioTrack : MonoBehaviour
 
     public void PlayOrShow()
     {
-        if (IsPlaying())
+        if (IsActuallyPlaying())
         {
             PauseTrack();
         }
@@ -157,8 +157,7 @@ public class AudioTrack : MonoBehaviour
 
     public bool IsPlaying()
     {
-        // A paused track counts as playing, so a second click through the manager pauses or
-        // resumes it rather than restarting it.
+        // A paused track counts as playing here; IsActuallyPlaying excludes it.
         return audioSource != null && (audioSource.isPlaying || isPaused);
     }
 

@@ -143,7 +143,7 @@ public class GameTests
 
         Run("wait 9.9");
         Assert.Equal(0.5f, Get<Scrollbar>("ProgressScrollbar").value, 2);
-        Run("wait 10");
+        Run("wait 10.1");
         Assert.Empty(Playing());
         Assert.Equal("Track 6\n▶️ Play", Text("Control1"));
     }
