@@ -339,14 +339,15 @@ public class AudioManager : MonoBehaviour
         if (audioTracks[trackIndex].IsActuallyPlaying())
         {
             audioTracks[trackIndex].PauseTrack();
+            currentPlayingIndividualTrack = -1;
             UpdatePlayButtonText(buttonIndex, false);
         }
         else
         {
-            // This path does not set currentPlayingIndividualTrack, so StopAllTracks is the only
-            // way these plays are tracked for stopping.
+            // Tracked as the individual track, so StopAllCurrentPlaybacks stops it too.
             StopAllTracks();
             audioTracks[trackIndex].PlayTrack();
+            currentPlayingIndividualTrack = trackIndex;
             UpdatePlayButtonText(buttonIndex, true);
         }
 
