@@ -63,12 +63,12 @@ public class AudioManager : MonoBehaviour
     /// Set to -1 whenever no single track was started by a track button.
     /// </summary>
     private int currentPlayingIndividualTrack = -1;
-    /// <summary>
-    /// Keyed by slider index with the track index as value, despite the name. For example, picks 4,
-    /// 9, 2 give {0:4, 1:9, 2:2}.
-    /// </summary>
     private Dictionary<int, int> trackToButtonIndex = new Dictionary<int, int>();
-    private Dictionary<int, int> trackToSliderIndex = new Dictionary<int, int>();
+    /// <summary>
+    /// Keyed by slider index with the track index as value. For example, picks 4, 9, 2 give
+    /// {0:4, 1:9, 2:2}.
+    /// </summary>
+    private Dictionary<int, int> sliderToTrackIndex = new Dictionary<int, int>();
 
     /// <summary>
     /// Reset to 0 by HideStars, so it only reflects the last comparison while the stars are
@@ -150,7 +150,7 @@ public class AudioManager : MonoBehaviour
             audioTracks[index].PlayTrack(); // Запускаем трек
 
             // Обновляем кнопки воспроизведения
-            if (trackToSliderIndex.ContainsValue(index))
+            if (sliderToTrackIndex.ContainsValue(index))
             {
                 int sliderIndex = GetSliderIndex(index);
                 UpdatePlayButtonText(sliderIndex, true);
@@ -161,7 +161,7 @@ public class AudioManager : MonoBehaviour
         for (int i = 0; i < selectedTrackIndices.Count; i++)
         {
             int trackIndex = selectedTrackIndices[i];
-            if (trackToSliderIndex.ContainsValue(trackIndex))
+            if (sliderToTrackIndex.ContainsValue(trackIndex))
             {
                 int sliderIndex = GetSliderIndex(trackIndex);
                 // Slider value 7 maps to pitch 1.0, so the display is reset to match the pitch
@@ -298,7 +298,7 @@ public class AudioManager : MonoBehaviour
             audioTracks[trackIndex].PauseTrack();
             currentPlayingIndividualTrack = -1;
 
-            if (trackToSliderIndex.ContainsValue(trackIndex))
+            if (sliderToTrackIndex.ContainsValue(trackIndex))
             {
                 int sliderIndex = GetSliderIndex(trackIndex);
                 UpdatePlayButtonText(sliderIndex, false);
@@ -311,7 +311,7 @@ public class AudioManager : MonoBehaviour
             audioTracks[trackIndex].PlayTrack();
             currentPlayingIndividualTrack = trackIndex;
 
-            if (trackToSliderIndex.ContainsValue(trackIndex))
+            if (sliderToTrackIndex.ContainsValue(trackIndex))
             {
                 int sliderIndex = GetSliderIndex(trackIndex);
                 UpdatePlayButtonText(sliderIndex, true);
@@ -356,9 +356,9 @@ public class AudioManager : MonoBehaviour
 
     private void OnSliderSpeedChanged(int sliderIndex, float speed)
     {
-        if (trackToSliderIndex.ContainsKey(sliderIndex))
+        if (sliderToTrackIndex.ContainsKey(sliderIndex))
         {
-            int trackIndex = trackToSliderIndex[sliderIndex];
+            int trackIndex = sliderToTrackIndex[sliderIndex];
 
             // Конвертируем скорость слайдера в pitch (0.5-2.0)
             // Слайдер 7 = pitch 1.0 (оригинальная скорость)
@@ -381,14 +381,14 @@ public class AudioManager : MonoBehaviour
     private void SetupIndividualControls()
     {
         // Cleared so mappings from an earlier set of picks cannot remain.
-        trackToSliderIndex.Clear();
+        sliderToTrackIndex.Clear();
 
         for (int uiIndex = 0; uiIndex < 3; uiIndex++)
         {
             int actualTrackIndex = selectedTrackIndices[uiIndex];
             int sliderIndex = uiIndex;
 
-            trackToSliderIndex[sliderIndex] = actualTrackIndex;
+            sliderToTrackIndex[sliderIndex] = actualTrackIndex;
 
             if (uiIndex < individualPlayButtons.Length)
             {
@@ -759,9 +759,9 @@ public class AudioManager : MonoBehaviour
     /// </summary>
     public float GetTrackSpeed(int trackIndex)
     {
-        if (trackToSliderIndex.ContainsValue(trackIndex))
+        if (sliderToTrackIndex.ContainsValue(trackIndex))
         {
-            foreach (var pair in trackToSliderIndex)
+            foreach (var pair in sliderToTrackIndex)
             {
                 if (pair.Value == trackIndex)
                 {
@@ -777,7 +777,7 @@ public class AudioManager : MonoBehaviour
     /// </summary>
     private int GetSliderIndex(int trackIndex)
     {
-        foreach (var pair in trackToSliderIndex)
+        foreach (var pair in sliderToTrackIndex)
         {
             if (pair.Value == trackIndex)
             {
