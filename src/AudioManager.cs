@@ -386,9 +386,8 @@ public class AudioManager : MonoBehaviour
         for (int uiIndex = 0; uiIndex < 3; uiIndex++)
         {
             int actualTrackIndex = selectedTrackIndices[uiIndex];
-            int sliderIndex = uiIndex;
 
-            sliderToTrackIndex[sliderIndex] = actualTrackIndex;
+            sliderToTrackIndex[uiIndex] = actualTrackIndex;
 
             if (uiIndex < individualPlayButtons.Length)
             {
